@@ -148,7 +148,7 @@ public static class Scenes
         camera.tag = "MainCamera";
         CamRotateZoom rotateZoom = camera.AddComponent<CamRotateZoom>();
         rotateZoom.dummyClampX = rotateZoom.dummyClampY = rotateZoom.dummyClampZ = new Vector2(-50, 50);
-        Light light = Make("Directional Light", null).AddComponent<Light>();
+        Light light = Make("DirectionalLight", null).AddComponent<Light>();
         GameObject dorothy = UnityEngine.Object.Instantiate(defaultCharacter);
         dorothy.name = "Dorothy";
 
