@@ -343,11 +343,11 @@ public class ColorPopUp : MonoBehaviour
                         {
                             // Both paths flip rows, because the frame's first row is the top and
                             // the texture's first row is the bottom. The live path takes every
-                            // second pixel of every second row of a 2·col × 2·row frame.
+                            // resolution-th pixel of every resolution-th row of the frame.
                             if (Recording)
                             {
                                 // 리얼타임 해상도
-                                intemp[(x1 + y1 * col) * 3 + i] = pixels[(x1 * 2 + (row * 2 -1 - y1 * 2) * (col * 2)) * 3 + i];
+                                intemp[(x1 + y1 * col) * 3 + i] = pixels[(x1 * resolution + (row * resolution -1 - y1 * resolution) * (col * resolution)) * 3 + i];
                             }
                             else
                             {
