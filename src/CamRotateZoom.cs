@@ -251,5 +251,6 @@ public class CamRotateZoom : MonoBehaviour {
 
     public void DummyToMove(Vector3 newValue, float speed)
     {
+        LeanTween.move(targetDummy, newValue, speed);
     }
 }

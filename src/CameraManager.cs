@@ -331,5 +331,6 @@ public class CameraManager : MonoBehaviour
 
     public void DummyToMove(Vector3 newValue, float speed)
     {
+        LeanTween.move(target.gameObject, newValue, speed);
     }
 }
