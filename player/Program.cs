@@ -225,7 +225,7 @@ public static class Player
             Renderer r = (Renderer)c;
             Texture tex = r.sharedMaterial ? r.sharedMaterial.mainTexture : null;
             return "[" + onOff(r.enabled) + (tex ? " texture " + tex.width + "x" + tex.height : "")
-                + (r.sharedMaterial ? " tint " + r.sharedMaterial.GetColor("_TintColor") : "") + "]";
+                + (r.sharedMaterial && r.sharedMaterial.HasProperty("_TintColor") ? " tint " + r.sharedMaterial.GetColor("_TintColor") : "") + "]";
         }
         if (c is AudioSource)
         {

@@ -520,6 +520,11 @@ namespace UnityEngine
             set { SetTexture("_MainTex", value); }
         }
 
+        public bool HasProperty(string name)
+        {
+            return properties.ContainsKey(name);
+        }
+
         public void SetColor(string name, Color value)
         {
             properties[name] = value;
