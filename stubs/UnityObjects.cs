@@ -223,7 +223,7 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        [NonSerialized] Transform parentTransform;
+        [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get; set; }

@@ -39,7 +39,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return 1f / 60; } }
-        public static float time { get { return Engine.Time; } }
     }
 
     public static class Screen
