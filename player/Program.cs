@@ -173,7 +173,7 @@ public static class Player
     {
         StringBuilder text = new StringBuilder();
         text.AppendLine("scene " + Engine.ActiveScene + ", frame rate " + Application.targetFrameRate + ", focus " + CameraDevice.Instance.Focus);
-        foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy))
+        foreach (GameObject go in Engine.ActiveObjects())
         {
             int depth = 0;
             bool wanted = name == null || go.name == name;

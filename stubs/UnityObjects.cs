@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
+            return Engine.ActiveObjects().SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
         }
     }
 
@@ -128,7 +128,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            return Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+            return Engine.ActiveObjects().FirstOrDefault(g => g.name == name);
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)
@@ -332,7 +332,7 @@ namespace UnityEngine
         {
             get
             {
-                return Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera")
+                return Engine.ActiveObjects().Where(g => g.tag == "MainCamera")
                     .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c && c.enabled);
             }
         }

@@ -168,7 +168,7 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current
         {
-            get { return Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EventSystem>()).FirstOrDefault(e => e && e.enabled); }
+            get { return Engine.ActiveObjects().Select(g => g.GetComponent<EventSystem>()).FirstOrDefault(e => e && e.enabled); }
         }
 
         public GameObject currentSelectedGameObject { get { return selected; } }
