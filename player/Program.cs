@@ -120,7 +120,7 @@ public static class Player
                 Engine.Broadcast("OnApplicationPause", words[0] == "pause");
                 break;
             case "show":
-                Console.Write(Show(words.Length > 1 ? words[1] : null));
+                Console.Write(Show(words.Length > 1 ? string.Join(" ", words.Skip(1)) : null));
                 break;
             default:
                 Console.WriteLine("unknown command: " + words[0]);
@@ -187,6 +187,11 @@ public static class Player
                 continue;
             }
             text.Append(new string(' ', depth * 2) + go.name + " " + go.transform.position);
+            string rotation = go.transform.eulerAngles.ToString();
+            if (rotation != Vector3.zero.ToString())
+            {
+                text.Append(" rotation " + rotation);
+            }
             foreach (Component component in go.GetComponents<Component>().Skip(1))
             {
                 text.Append(" " + component.GetType().Name + Describe(component));

@@ -216,6 +216,7 @@ public static class Scenes
         GameObject rig = Make("CameraRig", null, typeof(HologramCamSetting));
         HologramManager holo = Make("HologramManager", null).AddComponent<HologramManager>();
         string[] sides = { "Front", "Back", "Left", "Right" };
+        float[] turns = { 0, 180, -90, 90 };
         holo.cameras = new Camera[4];
         holo.planes = new Transform[4];
         holo.planeSet = Make("Planes", null).AddComponent<HologramPlaneSetting>();
@@ -224,6 +225,7 @@ public static class Scenes
         {
             holo.cameras[i] = Make("Camera - " + sides[i], rig.transform).AddComponent<Camera>();
             GameObject plane = Make("Plane - " + sides[i].ToLower(), holo.planeSet.transform);
+            plane.transform.localRotation = Quaternion.Euler(0, turns[i], 0);
             plane.AddComponent<MeshRenderer>().sharedMaterial = BlankMaterial();
             holo.planes[i] = plane.transform;
         }

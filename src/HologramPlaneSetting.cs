@@ -50,7 +50,7 @@ public class HologramPlaneSetting : MonoBehaviour
         for (int i = 0; i < planes.Length; i++)
         {
             // Each plane turns about Y over 0.5 seconds through LeanTween.
-            LeanTween.rotateY(planes[i].gameObject, planes[i].transform.localRotation.y + 180, 0.5f);
+            LeanTween.rotateY(planes[i].gameObject, planes[i].transform.localRotation.eulerAngles.y + 180, 0.5f);
         }
     }
 

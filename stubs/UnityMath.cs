@@ -152,9 +152,9 @@ namespace UnityEngine
         static float Degrees(double radians)
         {
             double d = radians * 180.0 / Math.PI % 360.0;
-            if (d < 0)
+            if (d <= 0)
             {
-                d += 360.0;
+                d += 360.0; // -0 and 0 come back as 0, never -0
             }
             return (float)(d >= 359.9995 ? 0 : d);
         }

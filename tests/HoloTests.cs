@@ -64,7 +64,7 @@ public class HoloTests
             game.Do("tap Turn", "wait 0.2");
             Assert.InRange(PlanesY()[0], 60, 120);
             game.Do("wait 0.3");
-            Assert.Equal(new[] { 180f, 181 }, PlanesY().Take(2), (a, b) => System.Math.Abs(a - b) < 0.01);
+            Assert.Equal(new[] { 180f, 0, 90, 270 }, PlanesY(), (a, b) => System.Math.Abs(a - b) < 0.01);
         }
     }
 
