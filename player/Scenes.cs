@@ -128,14 +128,11 @@ public static class Scenes
             {
                 int value = n;
                 Action<int> handler = handlers[g];
-                MakeToggle(groups[g] + n, group.transform, group, on =>
+                MakeToggle(groups[g] + n, group.transform, group, on => Changed(on, () =>
                 {
-                    if (on)
-                    {
-                        handler(value);
-                        main.PlayEffectSound();
-                    }
-                });
+                    handler(value);
+                    main.PlayEffectSound();
+                }));
             }
         }
         MakeButton("Next", main.PlayEffectSound, main.NextScene);
@@ -162,13 +159,7 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
         {
             float blend = i * 0.25f;
-            MakeToggle("Dance" + (i + 1), world.m_AniToggleGroup.transform, world.m_AniToggleGroup, on =>
-            {
-                if (on)
-                {
-                    world.SetCharactorAnimation(blend);
-                }
-            });
+            MakeToggle("Dance" + (i + 1), world.m_AniToggleGroup.transform, world.m_AniToggleGroup, on => Changed(on, () => world.SetCharactorAnimation(blend)));
         }
         MakeToggle("DanceList", null, null, world.OnValueChangedAniButton);
         MakeButton("Back", world.PlayEffectSound, world.GoBack);
