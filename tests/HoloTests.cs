@@ -12,7 +12,7 @@ public class HoloTests
 
     static float[] PlanesY()
     {
-        return Game.Get<HologramManager>("HologramManager").planes.Select(p => Mathf.Clamp(p.localRotation.eulerAngles.y, 0, 359.9f)).ToArray();
+        return Game.Get<HologramManager>("HologramManager").planes.Select(p => p.localRotation.eulerAngles.y).ToArray();
     }
 
     static void AssertRotation(Quaternion expected, Quaternion actual)
