@@ -62,14 +62,16 @@ public class CamRotateZoom : MonoBehaviour {
 
 
 		Touch[] touches = Input.touches;
-		// Each pass checks the UI for that pass's own fingerId, so a finger resting on UI blocks
-		// the gesture in its pass.
+		panningX = 0;
+		panningY = 0;
+		// The two-finger gesture runs once, in the first finger's pass, and only while neither
+		// finger rests on UI. The one-finger pass checks its own finger.
 		foreach (Touch touch in touches) {
 			
 			if (Input.touchCount == 2) {
 				if (Input.GetTouch(0).phase == TouchPhase.Moved) {
 					if (Input.GetTouch(1).phase == TouchPhase.Moved) {
-						if(currentEvent.IsPointerOverGameObject(touch.fingerId) == false){
+						if(touch.fingerId == Input.GetTouch(0).fingerId && currentEvent.IsPointerOverGameObject(Input.GetTouch(0).fingerId) == false && currentEvent.IsPointerOverGameObject(Input.GetTouch(1).fingerId) == false){
 
 							Touch start1 = Input.touches [0];
 							Touch start2 = Input.touches [1];
@@ -82,7 +84,7 @@ public class CamRotateZoom : MonoBehaviour {
 							if (start2.phase == TouchPhase.Moved && start1.phase == TouchPhase.Moved) {
 								if (DotScale > 0) {	// 두손가락으로 상하좌우
 									// panning is a per-frame offset, not a position. It is zeroed
-									// when the gesture changes or a finger lifts.
+									// at the start of every frame, so fingers held still stop it.
 									panningX = -start2.deltaPosition.x * xSpeed * 0.01f * Time.deltaTime * touchSpeed; 
 									panningY = -start2.deltaPosition.y * ySpeed * 0.01f * Time.deltaTime * touchSpeed;
 

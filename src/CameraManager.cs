@@ -52,11 +52,12 @@ public class CameraManager : MonoBehaviour
         }
 
         // Seeds the orbit angles from the editor pose so the first LateUpdate does not snap.
-        // eulerAngles.y is yaw and .x is pitch, matching Quaternion.Euler(y, x, 0) below. The pose
-        // is kept for InitializeCameraSettings.
+        // eulerAngles.y is yaw and .x is pitch, matching Quaternion.Euler(y, x, 0) below. Pitch
+        // comes in 0..360, so past 180 it is read as negative (350 as -10, a camera tilted up)
+        // before the limits clamp it. The pose is kept for InitializeCameraSettings.
         Vector3 angles = transform.eulerAngles;
         x = angles.y;
-        y = angles.x;
+        y = angles.x > 180 ? angles.x - 360 : angles.x;
         originx = x;
         originy = y;
 

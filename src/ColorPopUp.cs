@@ -215,7 +215,7 @@ public class ColorPopUp : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
 
-        // Only Android and iOS write the file, but GetTexturesFromFile below reads it on every
+        // Every platform writes the file, since GetTexturesFromFile below reads it on every
         // platform.
         if (Application.platform == RuntimePlatform.Android)
         {
@@ -227,7 +227,7 @@ public class ColorPopUp : MonoBehaviour
             File.WriteAllBytes(Application.persistentDataPath + "/dorothy_" + string.Format("{0:00}", targetFlag + 1) + ".png", bytes);
             yield return 0;
         }
-        else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        else
         {
             byte[] bytes;
             bytes = flag.EncodeToPNG();

@@ -64,7 +64,7 @@ public class Projection : MonoBehaviour
     /// <summary>
     /// Forward warp that spreads each source sample over the four pixels around its real-valued
     /// target. For a target of (2.25, 3.5), (2,3) and (2,4) get weight 0.375 each, and (3,3) and
-    /// (3,4) get 0.125 each.
+    /// (3,4) get 0.125 each. Each pixel is the weighted mean of the samples that reach it.
     /// </summary>
     public static float[] fwarping_i(float[] src, float[,] matrix, int height, int width)
     {
@@ -103,23 +103,23 @@ public class Projection : MonoBehaviour
                 {
                     if (bound_check(i_x, i_y, width, height))
                     {
-                        acc[(i_x * width + i_y) * 3 + k] = (src[(i * width + j) * 3 + k] * d1[0] * d2[0]);
-                        weight[(i_x * width + i_y) * 3 + k] = (d1[0] * d2[0]);
+                        acc[(i_x * width + i_y) * 3 + k] += (src[(i * width + j) * 3 + k] * d1[0] * d2[0]);
+                        weight[(i_x * width + i_y) * 3 + k] += (d1[0] * d2[0]);
                     }
                     if (bound_check(i_x + 1, i_y, width, height))
                     {
-                        acc[((i_x + 1) * width + i_y) * 3 + k] = (src[(i * width + j) * 3 + k] * d1[1] * d2[0]);
-                        weight[((i_x + 1) * width + i_y) * 3 + k] = (d1[1] * d2[0]);
+                        acc[((i_x + 1) * width + i_y) * 3 + k] += (src[(i * width + j) * 3 + k] * d1[1] * d2[0]);
+                        weight[((i_x + 1) * width + i_y) * 3 + k] += (d1[1] * d2[0]);
                     }
                     if (bound_check(i_x, i_y + 1, width, height))
                     {
-                        acc[(i_x * width + i_y + 1) * 3 + k] = (src[(i * width + j) * 3 + k] * d1[0] * d2[1]);
-                        weight[(i_x * width + i_y + 1) * 3 + k] = (d1[0] * d2[1]);
+                        acc[(i_x * width + i_y + 1) * 3 + k] += (src[(i * width + j) * 3 + k] * d1[0] * d2[1]);
+                        weight[(i_x * width + i_y + 1) * 3 + k] += (d1[0] * d2[1]);
                     }
                     if (bound_check(i_x + 1, i_y + 1, width, height))
                     {
-                        acc[((i_x + 1) * width + i_y + 1) * 3 + k] = (src[(i * width + j) * 3 + k] * d1[1] * d2[1]);
-                        weight[((i_x + 1) * width + i_y + 1) * 3 + k] = (d1[1] * d2[1]);
+                        acc[((i_x + 1) * width + i_y + 1) * 3 + k] += (src[(i * width + j) * 3 + k] * d1[1] * d2[1]);
+                        weight[((i_x + 1) * width + i_y + 1) * 3 + k] += (d1[1] * d2[1]);
                     }
                 }
             }
@@ -131,9 +131,9 @@ public class Projection : MonoBehaviour
             {
                 for (int k = 0; k < 3; k++)
                 {
-                    // Pixels that no sample reached have weight 0, so the float division gives NaN
-                    // there.
-                    image[(j + i * width) * 3 + k] = acc[(i * width + j) * 3 + k] / weight[(i * width + j) * 3 + k];
+                    // Pixels that no sample reached have weight 0 and stay 0.
+                    if (weight[(i * width + j) * 3 + k] != 0)
+                        image[(j + i * width) * 3 + k] = acc[(i * width + j) * 3 + k] / weight[(i * width + j) * 3 + k];
                 }
             }
         }

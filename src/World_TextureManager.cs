@@ -18,7 +18,7 @@ public class World_TextureManager : MonoBehaviour
     
 	void OnEnable ()
     {
-        // Only these two scene names set the material.
+        // The world and hologram scenes set sceneName, and every scene takes the material.
         switch (SceneManager.GetActiveScene().name)
         {
             case "02_Dorothy_World":
@@ -36,11 +36,16 @@ public class World_TextureManager : MonoBehaviour
                     mat = transform.GetChild(0).GetComponent<SkinnedMeshRenderer>().material;
                 }
                 break;
+
+            default:
+                mat = transform.GetChild(0).GetComponent<SkinnedMeshRenderer>().material;
+                break;
         }
 
         // LoadImage resizes the texture to the PNG's size, so this starting size matters only when
-        // no file is loaded.
-        tex = new Texture2D((int)PublicData.GetTextures().x, (int)PublicData.GetTextures().y);
+        // no file is loaded. A later enable reloads the same texture.
+        if (tex == null)
+            tex = new Texture2D((int)PublicData.GetTextures().x, (int)PublicData.GetTextures().y);
         tex.wrapMode = TextureWrapMode.Clamp;
 
         // In the world scene the number comes from the object name set by World_Manager; elsewhere

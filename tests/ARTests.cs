@@ -51,6 +51,10 @@ public class ARTests
             Material material = PopUp.materials[1];
             Assert.Same(material, model.GetChild(0).GetComponent<SkinnedMeshRenderer>().sharedMaterial);
             Assert.True(GameObject.Find("TrackingCube"));
+            // From one found state to another, the model stays the only one.
+            Game.Get<Vuforia.TrackableBehaviour>("ImageTarget1").SetStatus(Vuforia.TrackableBehaviour.Status.EXTENDED_TRACKED);
+            game.Do("wait 0.1");
+            Assert.Equal(1, GameObject.Find("ImageTarget1").transform.childCount);
             game.Do("track ImageTarget1 lost");
             Assert.False(model.gameObject);
             Assert.Null(GameObject.Find("TrackingCube"));
@@ -59,6 +63,18 @@ public class ARTests
             Transform again = GameObject.Find("ImageTarget1").transform.GetChild(0);
             Assert.True(Game.Get<BoxCollider>("ImageTarget1").enabled);
             Assert.Same(material, again.GetChild(0).GetComponent<SkinnedMeshRenderer>().sharedMaterial);
+            // A target found in a scene with no model of its own loads none.
+            game.Do("tap Back");
+            GameObject other = null;
+            Engine.Build(() =>
+            {
+                other = new GameObject("Other");
+                other.AddComponent<Vuforia.TrackableBehaviour>().TrackableName = "1";
+                other.AddComponent<Vuforia.DefaultTrackableEventHandler>();
+            });
+            game.Do("wait 0.1", "track Other found");
+            Assert.Contains("Trackable 1 found", Engine.Log);
+            Assert.Equal(0, other.transform.childCount);
         }
     }
 

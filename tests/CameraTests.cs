@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -37,6 +38,14 @@ public class CamRotateZoomTests
             game.Do("touch 900 540 30 0 1000 540 30 0", "wait 1");
             Assert.True((cam.target.position - before).magnitude > 0.1f);
             Assert.Equal(2, cam.distance);
+            // Fingers that pan and then rest stop the pan.
+            Engine.Touches = new[] { 900, 1000 }.Select((x, i) => new Touch { fingerId = i, position = new Vector2(x, 540), deltaPosition = new Vector2(30, 0), phase = TouchPhase.Moved }).ToArray();
+            Engine.Frame();
+            Engine.Touches = Engine.Touches.Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToArray();
+            Engine.Run(1);
+            Vector3 held = cam.target.position;
+            Engine.Run(0.25f);
+            Assert.True((cam.target.position - held).magnitude < 0.01f);
         }
     }
 
@@ -46,9 +55,8 @@ public class CamRotateZoomTests
         using (Game game = new Game())
         {
             CamRotateZoom cam = Camera(game);
-            // The gesture is applied once for each finger.
             game.Do("touch 800 540 -5 0 1100 540 5 0");
-            Assert.Equal(2 - 2 * 10 * 0.5f / 60 * 1920 / 1080, cam.distance, 3);
+            Assert.Equal(2 - 10 * 0.5f / 60 * 1920 / 1080, cam.distance, 3);
             game.Do("touch 400 540 -400 0 1500 540 400 0");
             Assert.Equal(cam.minDistance, cam.distance);
         }
@@ -83,13 +91,14 @@ public class CamRotateZoomTests
 
 public class CameraManagerTests
 {
-    static CameraManager Rig(Game game, bool touch, bool mouse)
+    static CameraManager Rig(Game game, bool touch, bool mouse, float pitch = 0)
     {
         game.ToWorld();
         CameraManager cam = null;
         Engine.Build(() =>
         {
             cam = new GameObject("Rig").AddComponent<CameraManager>();
+            cam.transform.rotation = Quaternion.Euler(pitch, 0, 0);
             cam.target = new GameObject("Target").transform;
             cam.touch = touch;
             cam.mouse = mouse;
@@ -192,7 +201,8 @@ public class CameraManagerTests
     {
         using (Game game = new Game())
         {
-            CameraManager cam = Rig(game, true, false);
+            CameraManager cam = Rig(game, true, false, -10);
+            Assert.Equal(-10, cam.y, 3);
             cam.UpdateValue_CamX(45);
             cam.UpdateValue_CamY(30);
             cam.UpdataValue_Distance(5);
@@ -200,8 +210,8 @@ public class CameraManagerTests
             Assert.Equal(Quaternion.Euler(30, 45, 0).ToString(), cam.transform.rotation.ToString());
             Assert.Equal(5, (cam.transform.position - cam.target.position).magnitude, 3);
             cam.InitializeCameraSettings(cam.target);
-            Assert.Equal(new[] { 0f, 0, 10 }, new[] { cam.x, cam.y, cam.distance });
-            Assert.Equal(new Vector3(0, 0, -10).ToString(), cam.transform.position.ToString());
+            Assert.Equal(new[] { 0f, -10, 10 }, new[] { cam.x, cam.y, cam.distance }, (a, b) => System.Math.Abs(a - b) < 1e-3);
+            Assert.Equal((Quaternion.Euler(-10, 0, 0) * new Vector3(0, 0, -10)).ToString(), cam.transform.position.ToString());
         }
     }
 

@@ -47,9 +47,12 @@ public class ImageLibraryTests
             Assert.Equal(src[(j + 4) * 3 + 2], forward[(j + 8) * 3 + 2]);
             Assert.Equal(0, backward[j * 3]);
             Assert.Equal(0, forward[j * 3]);
-            Assert.True(float.IsNaN(spread[j * 3]));
+            Assert.Equal(0, spread[j * 3]);
         }
         Assert.Equal(src[1 * 3], spread[(1 + 4) * 3]);
+        // Half a row down, row 1 is the mean of rows 0 and 1.
+        float[] half = Projection.fwarping_i(src, new float[,] { { 1, 0, 0.5f }, { 0, 1, 0 }, { 0, 0, 1 } }, 3, 4);
+        Assert.Equal((src[2 * 3] + src[(2 + 4) * 3]) / 2, half[(2 + 4) * 3]);
     }
 
     [Fact]
@@ -106,6 +109,12 @@ public class ImageLibraryTests
             }
         }
         AssertIdentity(CustomMatrix.matrix_multiple(CustomMatrix.matrix_inverse(a), a));
+        float[,] negative = new float[8, 8];
+        for (int i = 0; i < 8; i++)
+        {
+            negative[i, i] = i == 0 ? -2 : 1;
+        }
+        AssertIdentity(CustomMatrix.matrix_multiple(CustomMatrix.matrix_inverse(negative), negative));
         float[,] b = { { 2, 1, 0 }, { 1, 3, 1 }, { 0, 1, 4 } };
         AssertIdentity(CustomMatrix.matrix_multiple(CustomMatrix.matrix_inverse3x3(b), b));
     }

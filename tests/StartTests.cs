@@ -67,6 +67,11 @@ public class StartTests
             Texture texture = two.GetChild(0).GetComponent<SkinnedMeshRenderer>().material.mainTexture;
             Assert.Equal(new[] { 8, 6 }, new[] { texture.width, texture.height });
             Assert.Same(two.GetChild(4).GetChild(2), Game.Get<CamRotateZoom>("Main Camera").target);
+            // In any other scene the character wears the scan of the chosen number too.
+            game.Do("tap Back");
+            GameObject copy = (GameObject)Object.Instantiate(Engine.Assets["Charactors/2"]);
+            copy.AddComponent<World_TextureManager>();
+            Assert.Equal(8, copy.transform.GetChild(0).GetComponent<SkinnedMeshRenderer>().material.mainTexture.width);
         }
     }
 

@@ -112,8 +112,11 @@ namespace Vuforia
 
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
             // The model is created after the enable loops, so its renderers keep the state they
-            // have in the prefab.
-            AddInstances();
+            // have in the prefab. A change between found states keeps the model already loaded.
+            if (instance == null)
+            {
+                AddInstances();
+            }
 
             if (m_dorotyhAR != null)
             {
@@ -141,7 +144,7 @@ namespace Vuforia
 
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " lost");
 
-            // The model is destroyed on every loss and reloaded on every find, so copies never
+            // The model is destroyed on every loss and reloaded on the next find, so copies never
             // pile up under the target.
             if (instance != null)
             {
@@ -188,7 +191,8 @@ namespace Vuforia
                     break;
 
                 default:
-                    break;
+                    // Other scenes load no model.
+                    return;
             }
 
             // assignments
