@@ -302,7 +302,7 @@ public class ColorPopUp : MonoBehaviour
         // 3 bytes per pixel, matching RGB888 frames and the RGB24 texture.
         byte[] outpixels = new byte[col * row * 3];
 
-        float[,] matrix = new float[8, 8];
+        float[,] matrix;
         float[] x = new float[4];
         float[] y = new float[4];
         float[] _x = new float[4];
@@ -310,7 +310,7 @@ public class ColorPopUp : MonoBehaviour
 
         // 이미지 투영 변환 이미지 저장 공간
         float[] intemp = new float[row * col * 3];
-        float[] outtemp = new float[row * col * 3];
+        float[] outtemp;
         
         // The texture has no mipmaps, so LoadRawTextureData needs exactly col × row × 3 bytes.
         Texture2D tex = new Texture2D(col, row, TextureFormat.RGB24, false);

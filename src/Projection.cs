@@ -260,8 +260,7 @@ public class Projection : MonoBehaviour
             image[i] = 0;
         }
 
-        float[,] Imatrix = new float[3, 3];
-        Imatrix = CustomMatrix.matrix_inverse3x3(matrix);
+        float[,] Imatrix = CustomMatrix.matrix_inverse3x3(matrix);
 
         for (int i = 0; i < height; i++)
         {
@@ -294,15 +293,12 @@ public class Projection : MonoBehaviour
         float[,] a = new float[8, 8];
         float[,] b = new float[8, 1];
 
-        float[,] Inverse_a = new float[8, 8];
-
         /*init matrix a,b "0"*/
         for (int i = 0; i < 8; i++)
         {
             for (int j = 0; j < 8; j++)
             {
                 a[i, j] = 0;
-                Inverse_a[i, j] = 0;
             }
         }
 
@@ -341,7 +337,7 @@ public class Projection : MonoBehaviour
         b[7, 0] = _y[3];
 
         // The 8x8 system is solved by an explicit inverse followed by a multiply with b.
-        Inverse_a = CustomMatrix.matrix_inverse(a);
+        float[,] Inverse_a = CustomMatrix.matrix_inverse(a);
 
         float[,] _m = CustomMatrix.matrix_multiple(Inverse_a, b);
 
