@@ -31,7 +31,7 @@ public class ColorPopUp : MonoBehaviour
     private bool m_RegisteredFormat = false;
     private Vuforia.Image.PIXEL_FORMAT mCurrentFormat = Vuforia.Image.PIXEL_FORMAT.RGB888;
 
-    private int targetFlag;                                     // 타겟 번호
+    private int targetIndex;                                    // 타겟 번호
     private string targetName;                                  // 타겟 이름
 
     Texture2D recTex;
@@ -56,7 +56,7 @@ public class ColorPopUp : MonoBehaviour
 
     [Tooltip("자동촬영기능")]
     public bool autoPhoto;
-    float isTime = 0;
+    float trackingTime = 0;
     bool photoLock;
 
     public GameObject[] targets;
@@ -129,8 +129,7 @@ public class ColorPopUp : MonoBehaviour
         // Set camera format after the first update call
         if (!m_RegisteredFormat)
         {
-            CameraDevice cam = CameraDevice.Instance;
-            cam.SetFrameFormat(mCurrentFormat, true);
+            CameraDevice.Instance.SetFrameFormat(mCurrentFormat, true);
             m_RegisteredFormat = true;
         }
         
@@ -149,9 +148,9 @@ public class ColorPopUp : MonoBehaviour
             {
                 // Time.deltaTime is added on each trackables update. After more than 3 seconds of
                 // tracking, one capture is taken.
-                isTime += Time.deltaTime;
+                trackingTime += Time.deltaTime;
 
-                if (isTime > 3 && !photoLock)
+                if (trackingTime > 3 && !photoLock)
                 {
                     StopAllCoroutines();
                     StartCoroutine(CamTextureUpdate(false));
@@ -162,7 +161,7 @@ public class ColorPopUp : MonoBehaviour
             }
             else
             {
-                isTime = 0;
+                trackingTime = 0;
             }
         }
     }
@@ -191,19 +190,19 @@ public class ColorPopUp : MonoBehaviour
     /// <summary>
     /// 마커 변경
     /// </summary>
-    public void ChangeObject(string str)
+    public void ChangeObject(string trackableName)
     {
-        // str is the 1-based target number, and materials and targets must be in the same order.
-        // E.g. "2" uses index 1, writes dorothy_02.png and makes the character scene show
+        // trackableName is the 1-based target number, and materials and targets must be in the same
+        // order. E.g. "2" uses index 1, writes dorothy_02.png and makes the character scene show
         // charactors[1]. A non-numeric string throws.
-        int flag = int.Parse(str) - 1;
-        _mat = materials[flag];
-        imageTargetforsize = targets[flag];
-        targetFlag = flag;
-        targetName = str;
-        World_Manager.m_charactorNumber = flag + 1;
+        int index = int.Parse(trackableName) - 1;
+        _mat = materials[index];
+        imageTargetforsize = targets[index];
+        targetIndex = index;
+        targetName = trackableName;
+        World_Manager.m_charactorNumber = index + 1;
 
-        Debug.Log(flag);
+        Debug.Log(index);
 
         ChangeMarker();
     }
@@ -211,7 +210,7 @@ public class ColorPopUp : MonoBehaviour
     /// <summary>
     /// 텍스쳐 저장
     /// </summary>
-    public IEnumerator SaveTextures(Texture2D flag)
+    public IEnumerator SaveTextures(Texture2D texture)
     {
         yield return new WaitForEndOfFrame();
 
@@ -219,26 +218,24 @@ public class ColorPopUp : MonoBehaviour
         // platform.
         if (Application.platform == RuntimePlatform.Android)
         {
-            byte[] bytes;
-            bytes = flag.EncodeToPNG();
+            byte[] bytes = texture.EncodeToPNG();
             // The capture loop has already ended, so nothing writes to this texture again.
-            Destroy(flag);
+            Destroy(texture);
 
-            File.WriteAllBytes(Application.persistentDataPath + "/dorothy_" + string.Format("{0:00}", targetFlag + 1) + ".png", bytes);
+            File.WriteAllBytes(Application.persistentDataPath + "/dorothy_" + string.Format("{0:00}", targetIndex + 1) + ".png", bytes);
             yield return 0;
         }
         else
         {
-            byte[] bytes;
-            bytes = flag.EncodeToPNG();
-            Destroy(flag);
+            byte[] bytes = texture.EncodeToPNG();
+            Destroy(texture);
 
-            File.WriteAllBytes(Application.persistentDataPath + "/dorothy_" + string.Format("{0:00}", targetFlag + 1) + ".png", bytes);
+            File.WriteAllBytes(Application.persistentDataPath + "/dorothy_" + string.Format("{0:00}", targetIndex + 1) + ".png", bytes);
             yield return 0;
 
         }
 
-        Debug.Log("/dorothy_" + string.Format("{0:00}", targetFlag + 1) + ".png");
+        Debug.Log("/dorothy_" + string.Format("{0:00}", targetIndex + 1) + ".png");
         GetTexturesFromFile();
         
     }
@@ -252,7 +249,7 @@ public class ColorPopUp : MonoBehaviour
         // Reloading from disk makes the material show exactly the saved PNG. LoadImage replaces
         // the col × row size.
         recTex = new Texture2D(col, row);
-        fs = new FileStream(Application.persistentDataPath + "/dorothy_" + string.Format("{0:00}", targetFlag + 1) + ".png", FileMode.Open, FileAccess.Read);
+        fs = new FileStream(Application.persistentDataPath + "/dorothy_" + string.Format("{0:00}", targetIndex + 1) + ".png", FileMode.Open, FileAccess.Read);
         imageData = new byte[fs.Length];
         fs.Read(imageData, 0, (int)fs.Length);
         recTex.LoadImage(imageData);
@@ -267,13 +264,13 @@ public class ColorPopUp : MonoBehaviour
     /// <summary>
     /// Get Render Texture
     /// </summary>
-    private IEnumerator CamTextureUpdate(bool Recording)
+    private IEnumerator CamTextureUpdate(bool realTime)
     {
         int resolution = 1;
         loop = true;
 
         // 해상도 설정
-        if (Recording)
+        if (realTime)
         {
            switch(renderResolution)
             {
@@ -344,7 +341,7 @@ public class ColorPopUp : MonoBehaviour
                             // Both paths flip rows, because the frame's first row is the top and
                             // the texture's first row is the bottom. The live path takes every
                             // resolution-th pixel of every resolution-th row of the frame.
-                            if (Recording)
+                            if (realTime)
                             {
                                 // 리얼타임 해상도
                                 intemp[(x1 + y1 * col) * 3 + i] = pixels[(x1 * resolution + (row * resolution -1 - y1 * resolution) * (col * resolution)) * 3 + i];
@@ -437,9 +434,9 @@ public class ColorPopUp : MonoBehaviour
 
                 // Live mode writes every frame into the target's material and keeps looping.
                 // Capture stops after one processed frame and saves it.
-                if (Recording)
+                if (realTime)
                 {
-                    materials[targetFlag].SetTexture("_MainTex",tex);
+                    materials[targetIndex].SetTexture("_MainTex",tex);
                     loop = true;
                 }
                 else
