@@ -27,7 +27,7 @@ public class World_Manager : MonoBehaviour
     void OnEnable()
     {
         // Must run before SetCharactorAnimation, which uses m_currentCharactor.
-        SetChractor();
+        SetCharactor();
 
         if (m_bSetGraphicPerformance)
         {
@@ -97,23 +97,21 @@ public class World_Manager : MonoBehaviour
         }
     }
 
-    void SetChractor()
+    void SetCharactor()
     {
         if (m_charactorNumber != 0)
         {
-            GameObject temp = Instantiate(charactors[m_charactorNumber - 1]);
+            m_currentCharactor = Instantiate(charactors[m_charactorNumber - 1]);
 
-            m_currentCharactor = temp;
-
-            temp.transform.position = new Vector3(21.251f, 0, 31.777f);
-            temp.transform.localRotation = Quaternion.Euler(0, -59.497f, 0);
-            temp.transform.localScale = Vector3.one;
+            m_currentCharactor.transform.position = new Vector3(21.251f, 0, 31.777f);
+            m_currentCharactor.transform.localRotation = Quaternion.Euler(0, -59.497f, 0);
+            m_currentCharactor.transform.localScale = Vector3.one;
 
             // The name must be set before AddComponent. World_TextureManager's OnEnable runs once
             // the object is active and parses this name to pick the saved file, e.g. 3 gives
             // dorothy_03.png.
-            temp.name = m_charactorNumber.ToString();
-            temp.AddComponent<World_TextureManager>();
+            m_currentCharactor.name = m_charactorNumber.ToString();
+            m_currentCharactor.AddComponent<World_TextureManager>();
             defaultCharactor.SetActive(false);
         }
         else
@@ -130,14 +128,14 @@ public class World_Manager : MonoBehaviour
             = m_currentCharactor.transform.GetChild(4).GetChild(2);
     }
 
-    public void SetCharactorAnimation(float flag)
+    public void SetCharactorAnimation(float blend)
     {
         // Blend chooses the dance. Only 0, 0.25, 0.5, 0.75 and 1 match a case and switch the music
         // to bd_1 to bd_5; other values change the blend and leave the music alone. SoundManager
         // must exist here.
-        m_currentCharactor.GetComponent<Animator>().SetFloat("Blend", flag);
+        m_currentCharactor.GetComponent<Animator>().SetFloat("Blend", blend);
 
-        switch (flag.ToString())
+        switch (blend.ToString())
         {
             case "0":
                 {
