@@ -104,18 +104,18 @@ public class HologramManager : MonoBehaviour
     }
 
 
-    void AddCharactor(int flag)
+    void AddCharactor(int charactorNumber)
     {
-        if (flag != 0)
+        if (charactorNumber != 0)
         {
-            instance = Instantiate(m_arrCharactors[flag - 1]);
+            instance = Instantiate(m_arrCharactors[charactorNumber - 1]);
         }
         else
         {
             instance = Instantiate(m_defaultCharactor);
         }
         instance.transform.localScale = Vector3.one * 0.4f;
-        instance.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+        instance.transform.localRotation = Quaternion.identity;
         instance.AddComponent<World_TextureManager>();
     }
 
@@ -135,10 +135,10 @@ public class HologramManager : MonoBehaviour
         }
     }
 
-    private void SideSet(int flag)
+    private void SideSet(int side)
     {
-        Camera.main.transform.position = camPositions[flag];
-        switch (flag)
+        Camera.main.transform.position = camPositions[side];
+        switch (side)
         {
             case 0://top view
                 // The top view keeps only plane 0.
