@@ -12,7 +12,6 @@ public class HologramPlaneSetting : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Resolution[] resolutions = Screen.resolutions;
         planes[0] = transform.Find("Plane - front");
         planes[1] = transform.Find("Plane - back");
         planes[2] = transform.Find("Plane - left");

@@ -222,12 +222,6 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
-
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public enum Space { World, Self }
     public enum KeyCode { None, Escape }

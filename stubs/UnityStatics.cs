@@ -46,11 +46,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
 
-        public static Resolution[] resolutions
-        {
-            get { return new[] { new Resolution { width = width, height = height } }; }
-        }
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
