@@ -9,7 +9,6 @@ public class Init_Manager : MonoBehaviour
 {
     [SerializeField]
     private Image _image;
-    static System.Action ak;
 
     public float releaseTime = 1;           // 대기 시간
     public float tweenTime = 1;             // 페이드 인/아웃 속도
@@ -18,9 +17,9 @@ public class Init_Manager : MonoBehaviour
     {
         // The persistent SoundManager is created only here. Other scenes find it by the exact name
         // "SoundManager".
-        GameObject temp = Instantiate(Resources.Load("SoundManager") as GameObject);
-        temp.name = "SoundManager";
-        DontDestroyOnLoad(temp);
+        GameObject soundManager = Instantiate(Resources.Load("SoundManager") as GameObject);
+        soundManager.name = "SoundManager";
+        DontDestroyOnLoad(soundManager);
 
         _image.transform.GetChild(0).GetComponent<Image>().sprite = Resources.Load<Sprite>("Texture/SplashImages/Splash1");
 
