@@ -23,8 +23,8 @@ namespace Vuforia
 
         private void Start()
         {
-            string m_scene = SceneManager.GetActiveScene().name;
-            switch (m_scene)
+            string sceneName = SceneManager.GetActiveScene().name;
+            switch (sceneName)
             {
                 case "03_Dorothy_AR":
                     // Only this scene gets a ColorPopUp. Other scenes leave m_dorotyhAR null, and
@@ -51,7 +51,7 @@ namespace Vuforia
                     break;
             }
 
-            Debug.Log("Current Scene's name is " + m_scene);
+            Debug.Log("Current Scene's name is " + sceneName);
 
             mTrackableBehaviour = GetComponent<TrackableBehaviour>();
             if (mTrackableBehaviour)
@@ -159,9 +159,9 @@ namespace Vuforia
 
         private void AddInstances()
         {
-            string m_scene = SceneManager.GetActiveScene().name;
+            string sceneName = SceneManager.GetActiveScene().name;
 
-            switch (m_scene)
+            switch (sceneName)
             {
                 case "03_Dorothy_AR":
                     // The resource path is built from the target name, so each target needs a
@@ -201,7 +201,7 @@ namespace Vuforia
             instance.name = mTrackableBehaviour.TrackableName;
 
             // placing instances
-            switch (m_scene)
+            switch (sceneName)
             {
                 case "03_Dorothy_AR":
                     // The scale is relative to the target, so a model one unit across ends up 0.16
@@ -238,7 +238,7 @@ namespace Vuforia
             }
 
 
-            switch (m_scene)
+            switch (sceneName)
             {
                 case "03_Dorothy_AR":
                     // This object's name from character 11 onward must parse as an index into
