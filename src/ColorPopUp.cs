@@ -316,7 +316,7 @@ public class ColorPopUp : MonoBehaviour
         {
             image = cam.GetCameraImage(mCurrentFormat);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < points.Length; i++)
             {
                 // Corners are read every frame so the warp follows the target as it moves.
                 points[i] = imageTargetforsize.GetComponent<TargetScreenCoords3>().GetVector()[i];
